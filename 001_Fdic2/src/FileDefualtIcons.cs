@@ -52,7 +52,7 @@ namespace Fdic2
             };
 
             // Returns (DefaultIcon text, description) for a program id, or null when the program
-            // key or its DefaultIcon value is missing.
+            // key or its DefaultIcon value is missing or blank.
             Func<string, Tuple<string, string>> getDefaultIconAndExplanation = programName =>
             {
                 RegistryKey key = null;
@@ -82,7 +82,7 @@ namespace Fdic2
                                 if (keyDefaultIcon.ValueCount > 0)
                                 {
                                     var obj = keyDefaultIcon.GetValue(string.Empty);
-                                    if (obj != null)
+                                    if (obj != null && !string.IsNullOrWhiteSpace(obj.ToString()))
                                     {
                                         string defaultIcon = obj.ToString();
                                         return Tuple.Create(defaultIcon, explanation);

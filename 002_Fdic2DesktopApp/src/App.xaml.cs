@@ -28,7 +28,7 @@ namespace Fdic2.DesktopApp
             if (!System.IO.File.Exists(filePath))
             {
                 System.IO.Directory.CreateDirectory(folderPath);
-                System.IO.File.Copy("Fdic2.sdf", filePath);
+                System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Fdic2.sdf"), filePath);
             }
             // Points |DataDirectory| at the shared folder, so this must run before any data
             // access.

@@ -45,6 +45,7 @@ namespace Fdic2.Tests
             AddType(".fdicb", "Fdic2Test.B", " ", "b.ico");
             AddType(".fdicc", null, null, null);
             AddType(".fdicd", "Fdic2Test.D", "D 文書", null);
+            AddType(".fdice", "Fdic2Test.E", "E 文書", "");
             AddType(".ico", "Fdic2Test.Ico", "アイコン", "ico.dll,1");
             AddType(".exe", "Fdic2Test.Exe", "アプリケーション", "exe.dll,2");
 
