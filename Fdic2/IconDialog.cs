@@ -13,7 +13,7 @@ namespace Fdic2
             [DllImport("shell32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
             public static extern bool PickIconDlg(IntPtr hOwner,
                                            StringBuilder szFilename,
-                                           int Reserved,
+                                           int cchIconPath,
                                            ref int lpIconIndex);
         }
 
