@@ -35,8 +35,7 @@ namespace Fdic2
                         var objPrgName = key.GetValue(string.Empty);
                         if (objPrgName != null)
                         {
-                            string prgName = objPrgName.ToString();
-                            return prgName;
+                            return objPrgName.ToString();
                         }
                     }
                     return null;
@@ -84,8 +83,7 @@ namespace Fdic2
                                     var obj = keyDefaultIcon.GetValue(string.Empty);
                                     if (obj != null && !string.IsNullOrWhiteSpace(obj.ToString()))
                                     {
-                                        string defaultIcon = obj.ToString();
-                                        return Tuple.Create(defaultIcon, explanation);
+                                        return Tuple.Create(obj.ToString(), explanation);
                                     }
                                 }
                             }

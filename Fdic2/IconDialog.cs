@@ -35,10 +35,8 @@ namespace Fdic2
             // The buffer holds at most 260 characters, the classic path length limit, and starts
             // with the current file name so the dialog opens on it.
             StringBuilder szFileName = new StringBuilder(valueOfFileName, 260);
-            bool result = false;
-
             int index = valueOfIconIndex;
-            result = NativeMethods.PickIconDlg(hWnd, szFileName, szFileName.Capacity, ref index);
+            bool result = NativeMethods.PickIconDlg(hWnd, szFileName, szFileName.Capacity, ref index);
 
             // On cancel the stored file name and index stay as they were.
             if (result)
